@@ -1,7 +1,7 @@
-// Does the loader's part: creates the plugin and calls its Awake, then plays the game action named on the
-// command line and prints the saves that remain. Config and saves stay in the folder it runs in.
+// Does the loader's part, then plays the game action named on the command line and prints the saves.
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using brametia.SaveProtectSimple;
 
@@ -10,24 +10,24 @@ public static class Program
     public static void Load()
     {
         var plugin = new SaveProtectSimplePlugin();
-        typeof(SaveProtectSimplePlugin).GetMethod("Awake", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(plugin, null);
+        plugin.GetType().GetMethod("Awake", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(plugin, null);
     }
 
     public static void Main(string[] args)
     {
         Load();
+        string arg = args.Length > 1 ? args[1] : "";
         switch (args.Length > 0 ? args[0] : "")
         {
             case "new":
                 new MenuPageSaves().OnNewGame();
                 break;
-            case "delete" when args.Length > 1:
-                StatsManager.instance.SaveFileDelete(args[1]);
+            case "delete":
+                StatsManager.instance.SaveFileDelete(arg);
                 break;
             case "leave":
-                string role = args.Length > 1 ? args[1] : "";
-                SemiFunc.multiplayer = role != "";
-                Photon.Pun.PhotonNetwork.IsMasterClient = role == "host";
+                SemiFunc.multiplayer = arg != "";
+                Photon.Pun.PhotonNetwork.IsMasterClient = arg == "host";
                 StatsManager.instance.saveFileReady = true;
                 new RunManager().LeaveToMainMenu();
                 break;
@@ -35,9 +35,6 @@ public static class Program
                 Console.WriteLine("usage: new | delete NAME | leave [host|client]");
                 return;
         }
-        Directory.CreateDirectory("saves");
-        var saves = Array.ConvertAll(Directory.GetDirectories("saves"), Path.GetFileName);
-        Array.Sort(saves);
-        Console.WriteLine("saves: " + string.Join(", ", saves));
+        Console.WriteLine("saves: " + string.Join(", ", Directory.CreateDirectory("saves").GetDirectories().Select(d => d.Name).Order()));
     }
 }

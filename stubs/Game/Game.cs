@@ -1,40 +1,28 @@
-// Stand-in for the game's own classes (Assembly-CSharp), which are not rebuilt: only the members the plugin
-// calls and the state the example sets. Each save is a folder under saves/ in the working folder.
+// Stand-in for the game, which is not rebuilt: what the plugin and example use. A save is a folder in saves/.
 using System;
 using System.IO;
 
 public class StatsManager
 {
-    public static StatsManager instance = new StatsManager();
+    public static StatsManager instance = new();
     public bool saveFileReady;
 
-    public void SaveFileCreate(string saveFileName, bool _)
-    {
-        Directory.CreateDirectory(Path.Combine("saves", saveFileName));
-    }
+    public void SaveFileCreate(string saveFileName, bool _) => Directory.CreateDirectory("saves/" + saveFileName);
 
-    public void SaveGame(string saveFileName)
-    {
-        File.WriteAllText(Path.Combine("saves", saveFileName, saveFileName + ".es3"), DateTime.Now.ToString("o"));
-    }
+    public void SaveGame(string saveFileName) => File.WriteAllText("saves/" + saveFileName + "/save", DateTime.Now.ToString("o"));
 
-    public void SaveFileDelete(string saveFileName)
-    {
-        Directory.Delete(Path.Combine("saves", saveFileName), true);
-    }
+    public void SaveFileDelete(string saveFileName) => Directory.Delete("saves/" + saveFileName, true);
 }
 
 public class MenuPageSaves
 {
-    // The game's own limit on save slots.
     private int maxSaveFiles = 3;
 
     public void OnNewGame()
     {
-        Directory.CreateDirectory("saves");
-        if (Directory.GetDirectories("saves").Length >= maxSaveFiles)
+        if (Directory.CreateDirectory("saves").GetDirectories().Length >= maxSaveFiles)
         {
-            Console.WriteLine("No new game: the saves reach the limit of " + maxSaveFiles);
+            Console.WriteLine("Save limit reached: " + maxSaveFiles);
             return;
         }
         string name = "SAVE_" + DateTime.Now.Ticks;
@@ -45,10 +33,7 @@ public class MenuPageSaves
 
 public class RunManager
 {
-    public void LeaveToMainMenu()
-    {
-        Console.WriteLine("Back in the main menu");
-    }
+    public void LeaveToMainMenu() => Console.WriteLine("Back in the main menu");
 }
 
 public static class SemiFunc

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine, which is not rebuilt: the one class the plugin's base class derives from.
+// Stand-in for the Unity engine, which is not rebuilt.
 namespace UnityEngine
 {
     public class MonoBehaviour

@@ -7,7 +7,7 @@ using UnityEngine;
 
 namespace brametia.SaveProtectSimple
 {
-   [BepInPlugin("brametia.SaveProtectSimple", "Save Protect Simple", "1.1.5")]
+    [BepInPlugin("brametia.SaveProtectSimple", "Save Protect Simple", "1.1.5")]
     public class SaveProtectSimplePlugin : BaseUnityPlugin
     {
         internal static ManualLogSource Log;

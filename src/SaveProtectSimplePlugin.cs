@@ -33,10 +33,10 @@ namespace brametia.SaveProtectSimple
             EnableAutoBackup = Config.Bind("自动备份", "退出房间时自动备份", true, "从房间返回主菜单时自动复制一份当前存档作为备份。");
 
             // 拦截存档删除
-            var miSave = AccessTools.Method(typeof(StatsManager), "SaveFileDelete");
+            var miDelete = AccessTools.Method(typeof(StatsManager), "SaveFileDelete");
             // A method that cannot be found is skipped silently, and that feature stays inactive.
-            if (miSave != null)
-                harmony.Patch(miSave, new HarmonyMethod(typeof(SaveProtectSimplePlugin), nameof(SaveFileDeletePrefix)));
+            if (miDelete != null)
+                harmony.Patch(miDelete, new HarmonyMethod(typeof(SaveProtectSimplePlugin), nameof(SaveFileDeletePrefix)));
 
             // 解除存档数量限制
             var miOnNewGame = AccessTools.Method(typeof(MenuPageSaves), "OnNewGame");
